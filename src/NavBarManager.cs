@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class NavBarManager : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+
+    public void UpdateNavBar()
+    {
+        // The home button is hidden only on the title page.
+        homeButton.SetActive(NavigationManager.sInst.currentPage == NavigationManager.ePages.EP_TITLE ? false : true);
+    }
+
+    public GameObject homeButton;
+    public GameObject homeConfirmButton;
+}
