@@ -82,6 +82,7 @@ public class CaptureManager : MonoBehaviour {
 	
 	public void ClosePage()
 	{
+		dCam.turnOffCamera();
 	}
 	
 	public void TakePhoto()

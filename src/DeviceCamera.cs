@@ -63,6 +63,7 @@ public class DeviceCamera : MonoBehaviour
 		if ( camName == string.Empty )
 		{
 			Global.DebugLog( "no such camera as " + camName );
+			camFailed = true;
 			return;
 		}
 

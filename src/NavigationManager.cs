@@ -70,7 +70,7 @@ public class NavigationManager : MonoBehaviour {
 	{
 		if (GameManager.sInst.lockInput) return;
 
-        ShowPage(ePages.EP_HELP);
+        ShowPage(ePages.EP_CAPTURE);
 	}
 
 	public void ShowInfoPage()
@@ -537,6 +537,13 @@ public class NavigationManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+		ChartboostSDK.Chartboost.didFailToLoadInterstitial += didFailToLoadInterstitial;
+		ChartboostSDK.Chartboost.didDismissInterstitial += didDismissInterstitial;
+		ChartboostSDK.Chartboost.didCloseInterstitial += didCloseInterstitial;
+		ChartboostSDK.Chartboost.didClickInterstitial += didClickInterstitial;
+		ChartboostSDK.Chartboost.didCacheInterstitial += didCacheInterstitial;
+		ChartboostSDK.Chartboost.shouldDisplayInterstitial += shouldDisplayInterstitial;
+		ChartboostSDK.Chartboost.didDisplayInterstitial += didDisplayInterstitial;
 	}
 	
 	// Update is called once per frame
