@@ -20,7 +20,8 @@ public sealed class Game : IDisposable
     // The static fields of the game, the stand-ins and the player as they were first.
     static List<(FieldInfo field, object value)> initial;
 
-    public Game(string lang = "en_GB.UTF-8", params string[] options)
+    /// <summary>camera, such as "120x160:90", is a front camera delivering an image of that size at that angle.</summary>
+    public Game(string lang = "en_GB.UTF-8", string camera = null, params string[] options)
     {
         initial ??= new[] { typeof(GameManager), typeof(Camera), typeof(Program) }.SelectMany(t => t.Assembly.GetTypes())
             .Where(t => !t.IsGenericTypeDefinition).SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -29,6 +30,11 @@ public sealed class Game : IDisposable
             field.SetValue(null, value is System.Collections.IEnumerable && !(value is Array || value is string) ? Activator.CreateInstance(value.GetType()) : value);
         Environment.SetEnvironmentVariable("LANG", lang);
         Application.logMessageReceived += (message, stack, type) => log.Add(message);
+        if (camera != null)
+        {
+            int[] n = camera.Split('x', ':').Select(int.Parse).ToArray();
+            options = options.Concat(new[] { "--camera", Image(n[0], n[1]) + ":" + n[2] }).ToArray();
+        }
         Program.Configure(new[] { "--data", data }.Concat(options).ToArray());
     }
 

@@ -277,6 +277,11 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                return null;
+            }
             var c = new Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(c);
             Engine.Step(c);
