@@ -59,8 +59,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -253,8 +251,6 @@ namespace UnityEngine
             set { if (_enabled == value) return; _enabled = value; Sync(gameObject.activeInHierarchy); }
         }
 
-        public bool isActiveAndEnabled => live;
-
         internal override void CloneReset() { awoken = started = live = false; }
 
         // Sends Awake, OnEnable and OnDisable as the object's state changes.
@@ -292,8 +288,6 @@ namespace UnityEngine
 
         // Nothing here calls Invoke, so nothing is pending.
         public bool IsInvoking() => false;
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public sealed class Coroutine

@@ -31,7 +31,7 @@ namespace UnityEngine
         public Vector2 position;
     }
 
-    public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27 }
 
     /// <summary>Mouse button 0, touches and keys, as the player sets them for the next frame.</summary>
     public static class Input
