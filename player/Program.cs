@@ -13,17 +13,17 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string script;
+        TextReader input;
         try
         {
-            script = Configure(args);
+            string script = Configure(args);
+            input = script == null ? Console.In : new StreamReader(script);
         }
         catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is IOException)
         {
             Console.Error.WriteLine("usage: [--screen WxH] [--data DIR] [--camera FILE[:ANGLE]] [--platform NAME] [--refuse-login] [SCRIPT] (" + e.Message + ")");
             return 2;
         }
-        TextReader input = script == null ? Console.In : new StreamReader(script);
         string line;
         while (!quit && (line = input.ReadLine()) != null) Execute(line);
         return 0;
