@@ -49,8 +49,11 @@ public sealed class Game : IDisposable
 
     public NavigationManager.ePages Page => NavigationManager.sInst.currentPage;
 
-    /// <summary>Title, start, help, photo, then the avatar selection on the barber page.</summary>
-    public void ToAvatars() => Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1", "tap TakePicture", "wait 1");
+    /// <summary>Title, start, then help closed over the capture page, whose camera is turned on.</summary>
+    public void ToCapture() => Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1");
+
+    /// <summary>On from the capture page: photo, then the avatar selection on the barber page.</summary>
+    public void ToAvatars() { ToCapture(); Do("tap TakePicture", "wait 1"); }
 
     public void ToBarbering() { ToAvatars(); Do("tap SelectAvatar", "wait 1"); }
 

@@ -78,7 +78,8 @@ public class JobTests
     public void TakePictureCapturesTheCameraFrameFlashesAndGoesToBarberAndDiscardRestartsTheCamera()
     {
         using var g = new Game(camera: "120x160:0");
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1", "tap TakePicture");
+        g.ToCapture();
+        g.Do("tap TakePicture");
         Texture2D photo = CaptureManager.sInst.lastCapture;
         Assert.Equal((120, 160), (photo.width, photo.height));
         Assert.Equal((Color)new Color32(7, 9, 0, 255), (Color)photo.GetPixels32()[9 * 120 + 7]);
@@ -96,7 +97,8 @@ public class JobTests
     public void OnIPhoneWithoutACameraTheRefusalPopupShowsAndOkClosesIt()
     {
         using var g = new Game("en_GB.UTF-8", null, "--platform", "IPhonePlayer");
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1.5");
+        g.ToCapture();
+        g.Do("wait 0.5");
         Assert.Equal(ePages.EP_POPUPBOX, g.Page);
         Assert.Equal("No camera", g["popupBoxTitle"].GetComponent<UILabel>().text);
         g.Do("tap PopPopupBox", "wait 1");
@@ -221,8 +223,8 @@ public class JobTests
         g.Do("wait 1", "tap RequestFacebookAdvertShare", "wait 1", "type facebookAdvertPostText Hello there", "tap PostFacebookAdvert", "wait 1");
         Assert.True(g.Logged("Facebook post: Hello there") && g.Logged("Facebook post done: posted"));
         Assert.Equal(ePages.EP_TITLE, g.Page);
-        g.Do("tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1", "tap TakePicture", "wait 1", "tap SelectAvatar", "wait 1",
-             "tap SavePicturePressed", "wait 1", "tap RequestFacebookPictureShare", "wait 1");
+        g.ToBarbering();
+        g.Do("tap SavePicturePressed", "wait 1", "tap RequestFacebookPictureShare", "wait 1");
         Assert.Equal(ePages.EP_FACEBOOK_PICTURE_SHARE, g.Page);
         g.Do("type facebookPicturePostText My cut", "tap PostFacebookPicture", "wait 1");
         Assert.True(g.Logged("Facebook post: My cut with an image of " + new FileInfo(BarberManager.defaultScreenshotLocation).Length + " bytes"));

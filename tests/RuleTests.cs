@@ -14,7 +14,8 @@ public class RuleTests
     public void PhotoIsTurnedByTheCameraAngle(int angle, int width, int height, int x, int y)
     {
         using var g = new Game(camera: "120x160:" + angle);
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1", "tap TakePicture");
+        g.ToCapture();
+        g.Do("tap TakePicture");
         Texture2D photo = CaptureManager.sInst.lastCapture;
         Assert.Equal((width, height), (photo.width, photo.height));
         int i = System.Array.FindIndex(photo.GetPixels32(), c => c.r == 7 && c.g == 9);
@@ -35,7 +36,8 @@ public class RuleTests
     public void WithoutACameraTheTestFaceIsTurnedAsACameraFrame()
     {
         using var g = new Game();
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1", "tap TakePicture");
+        g.ToCapture();
+        g.Do("tap TakePicture");
         Assert.Equal((80, 60), (CaptureManager.sInst.lastCapture.width, CaptureManager.sInst.lastCapture.height));
         Assert.True(g.Logged("Using test face"));
     }
@@ -44,7 +46,8 @@ public class RuleTests
     public void OnAndroidAMissingCameraShowsNoRefusal()
     {
         using var g = new Game();
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1.5");
+        g.ToCapture();
+        g.Do("wait 0.5");
         Assert.True(CaptureManager.sInst.GetComponent<DeviceCamera>().camFailed);
         Assert.Equal(ePages.EP_CAPTURE, g.Page);
     }
@@ -53,7 +56,7 @@ public class RuleTests
     public void LeavingTheCapturePageForHomeTurnsTheCameraOff()
     {
         using var g = new Game(camera: "120x160:0");
-        g.Do("wait 1", "tap StartGame", "wait 1.5", "tap PopHelpPage", "wait 1");
+        g.ToCapture();
         var feed = (WebCamTexture)g["targetTex"].GetComponent<UITexture>().mainTexture;
         Assert.True(feed.isPlaying);
         g.Do("tap ShowHomeConfirm", "wait 1", "tap GotoHome", "wait 1");
