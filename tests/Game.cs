@@ -59,11 +59,12 @@ public sealed class Game : IDisposable
 
     public Tuft[] Tufts => HairManager.sInst.hairpiece.GetComponentsInChildren<Tuft>();
 
-    /// <summary>Drags across the screen between two world points of the head.</summary>
-    public void Drag(Vector3 from, Vector3 to)
+    /// <summary>Taps a tool, then drags it across the whole head at world height y, in screen pixels.</summary>
+    public void Stroke(string tool, float y)
     {
-        Vector3 a = CameraManager.sInst.camera3D.WorldToScreenPoint(from), b = CameraManager.sInst.camera3D.WorldToScreenPoint(to);
-        Do(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}"));
+        Camera cam = CameraManager.sInst.camera3D;
+        Vector3 a = cam.WorldToScreenPoint(new Vector3(-1.2f, y)), b = cam.WorldToScreenPoint(new Vector3(1.2f, y));
+        Do("tap " + tool, FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}"));
     }
 
     /// <summary>Writes a PNG whose pixel (x, y) has red x and green y, to tell where each pixel went.</summary>

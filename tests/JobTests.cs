@@ -157,7 +157,7 @@ public class JobTests
         using var g = new Game();
         g.ToBarbering();
         Assert.Equal(20, g.Tufts.Length);
-        g.Drag(new Vector3(-1.2f, 0.8f), new Vector3(1.2f, 0.8f));
+        g.Stroke("Scissors", 0.8f);
         Tuft[] fallen = ToolManager.sInst.barbersFloor.GetComponentsInChildren<Tuft>();
         Assert.NotEmpty(fallen);
         Assert.All(fallen, t => Assert.True(t.falling && t.index > 0));
@@ -171,8 +171,7 @@ public class JobTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Colour0");
-        g.Drag(new Vector3(-1, 0.3f), new Vector3(1, 0.3f));
+        g.Stroke("Colour0", 0.3f);
         Assert.Contains(g.Tufts, t => t.hairCol != Color.white);
         g.Do("tap Shampoo");
         Assert.True(GameManager.sInst.lockInput);
@@ -189,8 +188,7 @@ public class JobTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Clippers");
-        g.Drag(new Vector3(-1, 0.1f), new Vector3(1, 0.1f));
+        g.Stroke("Clippers", 0.1f);
         int cut = g.Tufts.Length;
         Assert.True(cut < 20);
         g.Do("tap ShowUndoConfirm", "wait 1", "tap CancelUndoConfirm", "wait 1");

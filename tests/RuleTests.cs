@@ -85,8 +85,7 @@ public class RuleTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Clippers");
-        g.Drag(new Vector3(-1.2f, 0.1f), new Vector3(1.2f, 0.1f));
+        g.Stroke("Clippers", 0.1f);
         Assert.Contains(ToolManager.sInst.barbersFloor.GetComponentsInChildren<Tuft>(), t => t.index == 0);
         Assert.True(g.Tufts.Length <= 10);
     }
@@ -96,8 +95,7 @@ public class RuleTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Comb");
-        g.Drag(new Vector3(-1.2f, 0.1f), new Vector3(1.2f, 0.1f));
+        g.Stroke("Comb", 0.1f);
         // A drag to the right turns the roots toward -90 degrees, and the tufts above follow them.
         Assert.Contains(g.Tufts, t => t.index == 0 && t.targetAngle < -20 && t.currentAngle < -20);
         Assert.Contains(g.Tufts, t => t.index == 2 && t.targetAngle < -20);
@@ -108,11 +106,10 @@ public class RuleTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Clippers");
-        g.Drag(new Vector3(-1.2f, 0.1f), new Vector3(1.2f, 0.1f));
+        g.Stroke("Clippers", 0.1f);
         int cut = g.Tufts.Length;
-        g.Do("wait 3", "tap Grower");
-        g.Drag(new Vector3(-1.2f, 0), new Vector3(1.2f, 0));
+        g.Do("wait 3");
+        g.Stroke("Grower", 0);
         Assert.True(g.Tufts.Length > cut);
         Assert.Contains(g.Tufts, t => t.tuftSprite.transform.localScale.x < t.size);
     }
@@ -122,8 +119,7 @@ public class RuleTests
     {
         using var g = new Game();
         g.ToBarbering();
-        g.Do("tap Colour2");
-        g.Drag(new Vector3(-1.2f, 0.3f), new Vector3(1.2f, 0.3f));
+        g.Stroke("Colour2", 0.3f);
         Tuft dyed = g.Tufts.First(t => t.hairCol != Color.white);
         Assert.True(dyed.hairCol.b > dyed.hairCol.r);
         Assert.Equal(dyed.hairCol, dyed.tuftSprite.GetComponent<Renderer>().material.color);
