@@ -280,6 +280,7 @@ public class BarberManager : MonoBehaviour {
 	{
 		// The region must lie inside the screen for ReadPixels. The texture is RGB24 without
 		// mipmaps, so alpha is dropped.
+		if (GalleryManager.sInst.currentImage) Destroy(GalleryManager.sInst.currentImage);
 		GalleryManager.sInst.currentImage = new Texture2D((int)clippedRegion.width, (int)clippedRegion.height, TextureFormat.RGB24, false);
 		GalleryManager.sInst.currentImage.ReadPixels(clippedRegion, 0, 0, false);
 		GalleryManager.sInst.currentImage.Apply();

@@ -113,6 +113,9 @@ public class DeviceCamera : MonoBehaviour
 		}
 		Global.DebugLog( "the width/height values are now meaningful.");
 		Global.DebugLog( ""+ frontCam.width + " " + frontCam.height);
+		// The angle and size read in _turnOn were placeholders until now.
+		cameraRotation = -frontCam.videoRotationAngle;
+		SetCameraRotationIntoFrame(targetTex, targetTexFrame);
 		_correctlySetPlaneSoThatItShowsACorrectSquareImage(frontCam.width, frontCam.height);
 
 	}

@@ -11,7 +11,7 @@ public class FPS : MonoBehaviour {
 	
 	void Start ()
 	{
-		timeA = Time.timeSinceLevelLoad;
+		timeA = Time.time;
 
 		DontDestroyOnLoad(this);
 	}
@@ -22,14 +22,14 @@ public class FPS : MonoBehaviour {
 	
 		// Counts frames until more than one second has passed. The frame that closes the window
 		// adds 1, so 59 counted frames report 60.
-		if(Time.timeSinceLevelLoad - timeA <= 1)
+		if(Time.time - timeA <= 1)
 		{
 			fps++;
 		}
 		else
 		{
 			lastFPS = fps+1;
-			timeA = Time.timeSinceLevelLoad;
+			timeA = Time.time;
 			fps = 0;
 		}
 	

@@ -185,9 +185,9 @@ public class Folicle : MonoBehaviour {
 		//clamp individual tuft angles. 
 		for(int i = 1; i < numTufts-1; i++ )
 		{
-			// Uses i/numTufts, so the inner tufts reach 1/6 to 4/6 of the way toward the last
-			// tuft's angle.
-			float idx = (float)i / (float)(numTufts);
+			// Uses i/(numTufts-1), so the inner tufts reach 1/5 to 4/5 of the way toward the last
+			// tuft's angle, in even steps.
+			float idx = (float)i / (float)(numTufts - 1);
 			tufts[i].targetAngle = Mathf.LerpAngle( tufts[0].targetAngle, tufts[numTufts-1].targetAngle, idx );
 		}
 	}

@@ -195,7 +195,7 @@ public class NavigationManager : MonoBehaviour {
 
     public void PopHelpPage()
     {
-        if (GameManager.sInst.lockInput) return;
+        if (GameManager.sInst.lockInput || currentPage != ePages.EP_HELP) return;
 
         PopPage();
 
@@ -510,10 +510,11 @@ public class NavigationManager : MonoBehaviour {
 
 	/// <summary>
 	/// Does not change lastPage, so popping twice returns to the same page. The popped page is
-	/// hidden after the transition.
+	/// hidden after the transition. Does nothing until a page has been pushed.
 	/// </summary>
 	public void PopPage(){
-	
+		if (lastPage == ePages.EP_UNSET) return;
+
 		pageToHide = currentPage;
 		currentPage = lastPage;
 		SetState(eState.ES_TRANSITION_POP);

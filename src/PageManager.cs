@@ -34,7 +34,7 @@ public class PageManager : MonoBehaviour {
 
         if (show)
         {
-            UnityEngine.Debug.DebugBreak();
+            if (Global.debugMode) UnityEngine.Debug.DebugBreak();
             Global.DebugLog("Shown page: " + this.name);
         }
         else

@@ -27,6 +27,7 @@ public class SocialSharing_Android : SocialSharing
     void OnDestroy()
     {
         Prime31.FacebookManager.sessionOpenedEvent -= ShowFacebookShareBox;
+        Prime31.FacebookManager.loginFailedEvent -= FailedFacebookLogin;
         Prime31.TwitterManager.loginSucceededEvent -= ShowTwitterShareBox;
     }
 

@@ -104,6 +104,7 @@ public class SoundManager : MonoBehaviour {
             if (sfx[(int)sound] == null)
             {
                 Global.DebugLogError("No sound to play: " + sound);
+                return;
 
             }
 
@@ -121,8 +122,8 @@ public class SoundManager : MonoBehaviour {
             if (soundMode == 0)
                 return;
 
-            // Worked example: a delay of 0.5 on a 44100 Hz clip passes 22050.
-            sfx[(int)sound].Play((ulong)(44100 * delay / sfx[(int)sound].clip.frequency));
+            // The delay is in samples at 44100 Hz, whatever the clip's rate: a delay of 0.5 passes 22050.
+            sfx[(int)sound].Play((ulong)(44100 * delay));
         }
 
         public void StopSound(eSfx sound)

@@ -66,12 +66,18 @@ public class JobTests
     public void StartOpensCaptureWithHelpOverItAndClosingHelpStartsTheCamera()
     {
         using var g = new Game(camera: "120x160:0");
-        g.Do("wait 1", "tap StartGame", "wait 1.5");
+        // The pages that start-up shows for a moment, closed then, neither pop nor start the camera.
+        g.Do("tap PopHelpPage", "tap CancelHomeConfirm", "wait 1");
+        Assert.Equal(ePages.EP_TITLE, g.Page);
+        Assert.False(g.Logged("Camera on"));
+        g.Do("tap StartGame", "wait 1.5");
         Assert.Equal(ePages.EP_HELP, g.Page);
         Assert.True(g["CAPTURE"].activeSelf);
         g.Do("tap PopHelpPage", "wait 1");
         Assert.Equal(ePages.EP_CAPTURE, g.Page);
         Assert.True(((WebCamTexture)g["targetTex"].GetComponent<UITexture>().mainTexture).isPlaying);
+        // The frame takes the feed's 120x160 shape once its first frame has come, not the placeholder's.
+        Assert.Equal(400 * 160 / 120, g["targetTexFrame"].GetComponent<UITexture>().width);
     }
 
     [Fact]
@@ -274,6 +280,10 @@ public class JobTests
         int lines = g.log.Count;
         sm.PlaySound(SoundManager.eSfx.SFX_BUBBLING_01, 3, false);
         Assert.Equal(lines, g.log.Count);
+        // A delay of half a second, in samples at 44100 Hz, holds the half-second clip back that long.
+        sm.PlaySound(SoundManager.eSfx.SFX_CAPTURE, 0.5f);
+        g.Do("wait 0.75");
+        Assert.True(sm.sfx[(int)SoundManager.eSfx.SFX_CAPTURE].isPlaying);
         sm.PlayMusic(SoundManager.eMusic.MUSIC_BARBER);
         Assert.False(sm.music[0].isPlaying);
         Assert.True(sm.music[1].isPlaying);

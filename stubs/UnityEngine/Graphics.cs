@@ -88,6 +88,7 @@ namespace UnityEngine
         public static WebCamDevice[] devices = new WebCamDevice[0];
         WebCamDevice device;
         Texture2D frame;
+        int playedAt;
 
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
@@ -96,9 +97,11 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get; private set; }
-        public int videoRotationAngle => device.rotationAngle;
-        public override int width => isPlaying ? frame.width : 16;
-        public override int height => isPlaying ? frame.height : 16;
+        // Like a device, the first frame arrives on the frame after Play; until then the angle and size are placeholders.
+        bool delivering => isPlaying && Time.frameCount > playedAt;
+        public int videoRotationAngle => delivering ? device.rotationAngle : 0;
+        public override int width => delivering ? frame.width : 16;
+        public override int height => delivering ? frame.height : 16;
 
         public void Play()
         {
@@ -107,6 +110,7 @@ namespace UnityEngine
                 frame = new Texture2D(1, 1);
                 frame.LoadImage(File.ReadAllBytes(device.imageFile));
             }
+            if (!isPlaying) playedAt = Time.frameCount;
             isPlaying = true;
             Debug.Log("Camera on: " + name);
         }

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         public const float frameTime = 1f / 60f;
         public static float timeScale = 1;
-        public static float time, unscaledTime, timeSinceLevelLoad;
+        public static float time, unscaledTime;
         public static int frameCount;
         public static float deltaTime => frameTime * timeScale;
         public static float unscaledDeltaTime => frameTime;
@@ -18,7 +18,6 @@ namespace UnityEngine
         {
             frameCount++;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
             unscaledTime += frameTime;
         }
     }
