@@ -13,7 +13,7 @@ public class NavBarManager : MonoBehaviour {
     public void UpdateNavBar()
     {
         // The home button is hidden only on the title page.
-        homeButton.SetActive(NavigationManager.sInst.currentPage == NavigationManager.ePages.EP_TITLE ? false : true);
+        homeButton.SetActive(NavigationManager.sInst.currentPage != NavigationManager.ePages.EP_TITLE);
     }
 
     public GameObject homeButton;
