@@ -52,7 +52,7 @@ public class AvatarSelector : MonoBehaviour {
 		facesTM = new TextureManager[avatarResourceList.Length];
 		for (int i = 0; i < avatarResourceList.Length; i++) {
 			// facePrefab needs at least as many entries as avatarResourceList.
-			faces[i] = (GameObject)GameObject.Instantiate(facePrefab[i]);
+			faces[i] = GameObject.Instantiate(facePrefab[i]);
 			faces[i].name = faces[i].name + "_" + i;
 			// Setting parent keeps the world scale, so the prefab's local scale is saved and put
 			// back.

@@ -81,7 +81,7 @@ public class BarberManager : MonoBehaviour {
 						// Scale x is height/width times 0.56, and the offset works out to (1 -
 						// scale)/2 so the sampled window is centred. For example, 480x640 gives
 						// scale 0.747 and offset 0.127.
-						Vector2 texScale = new Vector2((float)head.GetComponent<Renderer>().material.mainTexture.height / (float)head.GetComponent<Renderer>().material.mainTexture.width, 1);
+						Vector2 texScale = new Vector2((float)head.GetComponent<Renderer>().material.mainTexture.height / head.GetComponent<Renderer>().material.mainTexture.width, 1);
 						texScale.x *= 0.56f;
 						head.GetComponent<Renderer>().material.SetTextureScale("_MainTex", texScale);
 						Vector2 texOffset = new Vector2(-((1 - 1/texScale.x) * 0.5f) * texScale.x, 0);

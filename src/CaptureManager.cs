@@ -119,7 +119,7 @@ public class CaptureManager : MonoBehaviour {
 	public void CapturePhoto()
 	{
 		// Textures are native objects and must be destroyed explicitly to free their memory.
-		if ( lastCapture != (Texture2D)null )
+		if ( lastCapture != null )
 		{
 			GameObject.Destroy(lastCapture);
 			lastCapture = null;
@@ -179,7 +179,7 @@ public class CaptureManager : MonoBehaviour {
 	/// </summary>
 	void GetRotatedImage(Color32[] pixels, int width, int height, ref Texture2D dest)
 	{
-		if ((int)DeviceCamera.cameraRotation == (int)-270 || (int)DeviceCamera.cameraRotation == (int)90)
+		if ((int)DeviceCamera.cameraRotation == -270 || (int)DeviceCamera.cameraRotation == 90)
 		{
 			dest = new Texture2D(height, width, TextureFormat.ARGB32, false);
 			
@@ -197,7 +197,7 @@ public class CaptureManager : MonoBehaviour {
 			dest.SetPixels32(rotatedPixels);
 			dest.Apply();
 		}
-		else if ((int)DeviceCamera.cameraRotation == (int)-90 || (int)DeviceCamera.cameraRotation == (int)270)
+		else if ((int)DeviceCamera.cameraRotation == -90 || (int)DeviceCamera.cameraRotation == 270)
 		{
 			dest = new Texture2D(height, width, TextureFormat.ARGB32, false);
 			

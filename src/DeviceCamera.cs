@@ -94,7 +94,7 @@ public class DeviceCamera : MonoBehaviour
 	{
 		// Frame width = frame height times the texture's height/width, e.g. 400 high with a
 		// 640x480 feed gives 300 wide, because the feed is turned a quarter turn inside it.
-		texFrame.width = (int)(texFrame.height * ( (float)tex.mainTexture.height / (float)tex.mainTexture.width));
+		texFrame.width = (int)(texFrame.height * ( (float)tex.mainTexture.height / tex.mainTexture.width));
 		tex.transform.eulerAngles = new Vector3(0,0,cameraRotation);
 		// Width and height are swapped against the frame because the texture is rotated by
 		// cameraRotation.
@@ -123,7 +123,7 @@ public class DeviceCamera : MonoBehaviour
 	void _correctlySetPlaneSoThatItShowsACorrectSquareImage(float incomingWidth, float incomingHeight)
 	{
 		// Keeps the current height and scales the width to the texture's own aspect ratio.
-		targetTex.width = (int)(targetTex.height * ( (float)targetTex.mainTexture.width / (float)targetTex.mainTexture.height));
+		targetTex.width = (int)(targetTex.height * ( (float)targetTex.mainTexture.width / targetTex.mainTexture.height));
 	}
 
 	// all this to get the name of the device :)

@@ -55,14 +55,14 @@ public class Folicle : MonoBehaviour {
 		
 		for( int i = 0; i < numTufts; i++ )
 		{
-			tuftObjs[i] = GameObject.Instantiate(HairManager.sInst.tuftPrefab) as GameObject;
+			tuftObjs[i] = GameObject.Instantiate(HairManager.sInst.tuftPrefab);
 			tufts[i] = tuftObjs[i].GetComponent<Tuft>();
 			
 			tuftObjs[i].transform.parent = i == 0 ? transform : tuftObjs[i-1].transform;
 	
-			var shapeMultiplier = hair_Shape.Evaluate((float)i/(float)numTufts);
+			var shapeMultiplier = hair_Shape.Evaluate((float)i/numTufts);
 			// With 6 tufts this adds 0.165.
-			shapeMultiplier += 1f/(float)numTufts * 0.99f; //due to the clipping function, if you don't offset by one, you can't cut all the tufts. 
+			shapeMultiplier += 1f/numTufts * 0.99f; //due to the clipping function, if you don't offset by one, you can't cut all the tufts. 
 				
 			// Uses the previous tuft's size, so tuft i-1 must already be initialised, which the
 			// loop order guarantees.
@@ -187,7 +187,7 @@ public class Folicle : MonoBehaviour {
 		{
 			// Uses i/(numTufts-1), so the inner tufts reach 1/5 to 4/5 of the way toward the last
 			// tuft's angle, in even steps.
-			float idx = (float)i / (float)(numTufts - 1);
+			float idx = (float)i / (numTufts - 1);
 			tufts[i].targetAngle = Mathf.LerpAngle( tufts[0].targetAngle, tufts[numTufts-1].targetAngle, idx );
 		}
 	}

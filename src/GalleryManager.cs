@@ -22,7 +22,7 @@ public class GalleryManager : MonoBehaviour
 		mainImage.mainTexture = currentImage;
 		// Keeps the image's aspect ratio at the widget height. For example, 960x720 at height 400
 		// gives width 533. currentImage must already be set.
-		mainImage.width = (int)((float)currentImage.width/ (float)currentImage.height * mainImage.height);
+		mainImage.width = (int)((float)currentImage.width/ currentImage.height * mainImage.height);
 		mainImage.UpdateAnchors();
 	}
 }

@@ -36,7 +36,7 @@ public class TextureManager : MonoBehaviour {
         {
             // Width follows height at the texture's aspect ratio. For example, a 512x256 texture
             // at height 100 gives width 200.
-            UITex.width = (int)(UITex.height * ((float)UITex.mainTexture.width / (float)UITex.mainTexture.height));
+            UITex.width = (int)(UITex.height * ((float)UITex.mainTexture.width / UITex.mainTexture.height));
             Global.DebugLog("Size: " + UITex.mainTexture.width + " x " + UITex.mainTexture.height + "  hgt: " + UITex.height + " calc width: " + UITex.width);
 
             UITex.UpdateAnchors();
@@ -46,7 +46,7 @@ public class TextureManager : MonoBehaviour {
             Vector3 scale = transform.localScale;
             Global.Assert(GetComponent<Renderer>().material.mainTexture != null, "Failed to find a texture on: " + name);
             // The int cast truncates. For example, scale.y 1.5 with a 512x256 texture gives 3.
-            scale.x =(int)(scale.y * ((float)GetComponent<Renderer>().material.mainTexture.width / (float)GetComponent<Renderer>().material.mainTexture.height));
+            scale.x =(int)(scale.y * ((float)GetComponent<Renderer>().material.mainTexture.width / GetComponent<Renderer>().material.mainTexture.height));
             transform.localScale = scale;
         }
     }
