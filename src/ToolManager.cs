@@ -79,9 +79,10 @@ public class ToolManager : MonoBehaviour
         selectedFX.GetComponent<Renderer>().material.renderQueue = 3006;
 
         // Set each sprite to tint
-        int offset = 5;
-        // The dye buttons start at toolSprites[5], so dyeColours[i] tints toolSprites[i+5]. Every
-        // button state gets the same colour, so the tint stays fixed on hover and press.
+        int offset = (int)eTools.ET_COLOUR;
+        // The tool sprites follow eTools, so the dye buttons start at toolSprites[5], ET_COLOUR's
+        // index, and dyeColours[i] tints toolSprites[i+5]. Every button state gets the same
+        // colour, so the tint stays fixed on hover and press.
         for (int i = 0; i < dyeColours.Length; i++)
         {
             toolSprites[i + offset].GetComponent<UISprite>().color = dyeColours[i];
