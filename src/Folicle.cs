@@ -187,8 +187,8 @@ public class Folicle : MonoBehaviour {
 		{
 			// Uses i/(numTufts-1), so the inner tufts reach 1/5 to 4/5 of the way toward the last
 			// tuft's angle, in even steps.
-			float idx = (float)i / (numTufts - 1);
-			tufts[i].targetAngle = Mathf.LerpAngle( tufts[0].targetAngle, tufts[numTufts-1].targetAngle, idx );
+			float lerp = (float)i / (numTufts - 1);
+			tufts[i].targetAngle = Mathf.LerpAngle( tufts[0].targetAngle, tufts[numTufts-1].targetAngle, lerp );
 		}
 	}
 	
