@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using ePages = NavigationManager.ePages;
 
-/// <summary>One test a job of DESIGN.md, driven through the player's commands.</summary>
+/// <summary>One test for each thing a player does in the game, driven through the player's commands.</summary>
 public class JobTests
 {
     [Fact]

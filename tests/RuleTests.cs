@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using ePages = NavigationManager.ePages;
 
-/// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+/// <summary>The rules, branches and error paths that the player's actions rest on.</summary>
 public class RuleTests
 {
     // Camera angle, then where the source pixel (x, y) of a 120x160 frame lands and the photo's size.
